@@ -1,0 +1,5 @@
+public class PlayBandGestureData
+{
+	public string strName;
+	public float accuracyRate;
+}

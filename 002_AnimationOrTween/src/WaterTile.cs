@@ -1,0 +1,46 @@
+/*
+ * Sends every render of this water tile to its reflection and water components, passing the camera
+ * about to draw it. References left empty in the inspector are taken from the parent, or from this
+ * object when there is no parent.
+ */
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class WaterTile : MonoBehaviour
+{
+	public PlanarReflection reflection;
+	public WaterBase waterBase;
+	
+	public void Start()
+    {
+		AcquireComponents();
+	}
+    
+	private void AcquireComponents()
+    {
+		if(!reflection) {
+			if(transform.parent) {
+				reflection = transform.parent.GetComponent<PlanarReflection>();
+			} else {
+				reflection = transform.GetComponent<PlanarReflection>();
+			}
+		}		
+		if(!waterBase) {
+			if(transform.parent) {
+				waterBase = transform.parent.GetComponent<WaterBase>();
+			} else {
+				waterBase = transform.GetComponent<WaterBase>();
+			}
+		}		
+	}
+	
+	public void OnWillRenderObject()
+    {
+		if(reflection) {
+			reflection.WaterTileBeingRendered (transform, Camera.current);
+		}
+		if(waterBase) {
+			waterBase.WaterTileBeingRendered (transform, Camera.current);
+		}
+	}
+}
