@@ -1297,6 +1297,7 @@ public class PlayBandDevice : PlayBandID {
 			{
 				// 计算动量
 				CalculateMomentum();
+				PushDataCache(_pBandData, _currentForce, _momentumDirection, _momentumAngle);
 
 				// 设置为该帧动量已经被计算过
 				_alreadyCalculateMomentum = true;   
@@ -1312,6 +1313,7 @@ public class PlayBandDevice : PlayBandID {
 			{
 				// 计算动量
 				CalculateMomentum();
+				PushDataCache(_pBandData, _currentForce, _momentumDirection, _momentumAngle);
 				
 				// 设置为该帧动量已经被计算过
 				_alreadyCalculateMomentum = true;   
@@ -2882,6 +2884,7 @@ public class PlayBandDevice : PlayBandID {
 		connected = false;
 
 		_isRotateTriggerReady = true;
+		_rotateCurrentWay = PlayBandAngleWay.ZWay_None;
 		_currentForce = 0f;
 		_forceAngel = 0f;
 		//默认对手势的方向进行筛查

@@ -1,5 +1,5 @@
 /*
- * Gesture enums: directions numbered 0 to 10 with 0 as none, ways of turning about Z, and a
+ * Gesture enums: directions numbered 0 to 12 with 0 as none, ways of turning about Z, and a
  * timestamped record holding 4-way, 8-way and Z directions.
  */
 using System;
@@ -16,7 +16,9 @@ public enum PlayBandDirection
     LeftDown = 7,
     RightDown = 8,
     Forward = 9,
-    Back = 10
+    Back = 10,
+    Toward = 11,
+    Direction_135_315 = 12
 }
 
 

@@ -375,6 +375,7 @@ public class SyneRio : MonoBehaviour
         
     static void OnUISendOfflineLogEventResponse(SyneRioResponse response)
     {
+        SyneRioUIManager.OnSendLogEventResponse -= OnUISendOfflineLogEventResponse;
         if (response.OKRequest())
         {
             SyneRio.OnSignOutResponse += OnUISignOutResponse;

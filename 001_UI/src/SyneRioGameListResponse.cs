@@ -4,7 +4,7 @@ using LitJson;
 /// <summary>
 /// 游戏列表查询返回结果
 /// </summary>
-public class SyneRioGameListResponse : SyneRioResponse
+public partial class SyneRioGameListResponse : SyneRioResponse
 {
     /// <summary>
     /// 游戏列表

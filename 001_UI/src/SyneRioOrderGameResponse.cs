@@ -1,7 +1,7 @@
 /// <summary>
 /// 订购游戏服务返回结果
 /// </summary>
-public class SyneRioOrderGameResponse : SyneRioResponse
+public partial class SyneRioOrderGameResponse : SyneRioResponse
 {
     /// <summary>
     /// 获取游戏单价，单位：米币

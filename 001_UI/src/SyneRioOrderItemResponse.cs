@@ -1,7 +1,7 @@
 /// <summary>
 /// 订购虚拟币服务返回结果
 /// </summary>
-public class SyneRioOrderItemResponse : SyneRioResponse
+public partial class SyneRioOrderItemResponse : SyneRioResponse
 {
     /// <summary>
     /// 返回虚拟币单价，单位：元

@@ -25,7 +25,7 @@ public class SyneRioCoinItemInfo
     public string updatedAt     = "";
 }
 
-public class SyneRioGameListResponse : SyneRioResponse
+public partial class SyneRioGameListResponse : SyneRioResponse
 {
     public List<SyneRioGameInfo> games;
 }
@@ -41,7 +41,7 @@ public class SyneRioPurchaseGameResponse : SyneRioResponse
     public double   afterCoins  = 0;
 }
 
-public class SyneRioOrderGameResponse : SyneRioResponse
+public partial class SyneRioOrderGameResponse : SyneRioResponse
 {
     public List<SyneRioCoinItemInfo> orderItems;
 }

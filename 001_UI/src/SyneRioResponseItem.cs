@@ -20,7 +20,7 @@ public class SyneRioPurchaseItemResponse : SyneRioResponse
     public double   afterCoins      = 0.0;
 }
 
-public class SyneRioOrderItemResponse : SyneRioResponse
+public partial class SyneRioOrderItemResponse : SyneRioResponse
 {
     public List<SyneRioCoinItemInfo> orderItems;
 }

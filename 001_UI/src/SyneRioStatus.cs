@@ -124,4 +124,6 @@ public enum SyneRioLogEventType
     USER_ONLINE,
     USER_OFFLINE,
     TICK,
+    ePageEndCalibrate,
+    ePageBeginGuide,
 }

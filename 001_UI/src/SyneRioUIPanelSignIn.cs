@@ -76,8 +76,9 @@ public class SyneRioUIPanelSignIn : MonoBehaviour
 	/// </summary>
 	public void ButtonPasswordClick()
 	{
-		SyneRioUIPanelFindPassword.Instance.init ();
-		SyneRioUIPanelFindPassword.Instance.Show ();
+		SyneRioUIPanelFindPasswordPhone.Instance.init ();
+		SyneRioUIPanelFindPasswordPhone.Instance.account = inputAccount.text;
+		SyneRioUIPanelFindPasswordPhone.Instance.Show ();
 	}
 
 	/// <summary>
@@ -140,6 +141,7 @@ public class SyneRioUIPanelSignIn : MonoBehaviour
 				break;
 			case SyneRioErrCode.ACCOUNT_NOT_EXIST:
 				SyneRioUIPanelSignInAccountFailed.Instance.init ();
+				SyneRioUIPanelSignInAccountFailed.Instance.account = inputAccount.text;
 				SyneRioUIPanelSignInAccountFailed.Instance.textContent.text = inputAccount.text + "尚未注册过云途帐号，现在帮您注册一个";
 				SyneRioUIPanelSignInAccountFailed.Instance.Show ();
 				break;

@@ -67,7 +67,8 @@ public class SyneRioUIPanelSignInPasswordFailed : MonoBehaviour
 	public void ButtonFindClick()
 	{
 		//显示找回密码界面
-		SyneRioUIPanelFindPassword.Instance.init ();
-		SyneRioUIPanelFindPassword.Instance.Show ();
+		SyneRioUIPanelFindPasswordPhone.Instance.init ();
+		SyneRioUIPanelFindPasswordPhone.Instance.account = account;
+		SyneRioUIPanelFindPasswordPhone.Instance.Show ();
 	}
 }

@@ -470,7 +470,7 @@ public class GameScene : MonoBehaviour
     }
 
     //匀速滚动球
-    protected void runBallRolling(Vector3 direction, float power, bool isUniform)
+    protected void runBallRolling(Vector3 direction, float power, bool isUniform = false)
     {
         if (_isBallRolling)
         {
