@@ -37,11 +37,12 @@ public class SceneDataTests
 	[Fact]
 	public void StreamingAssetsAreReadLineByLineOnEitherPlatform()
 	{
+		SceneKit.Reset();
 		string path = Path.GetTempFileName();
 		File.WriteAllText(path, "FPS 40\nBandData 1\n");
 		foreach (RuntimePlatform platform in new[] { RuntimePlatform.Android, RuntimePlatform.WindowsEditor })
 		{
-			SceneKit.Reset(platform);
+			Application.platform = platform;
 			calmefen.Reader reader = calmefen.Reader.createWithStreamingAssets(path);
 			Assert.Equal("FPS 40", reader.readLine());
 			Assert.Equal("BandData 1", reader.readLine());

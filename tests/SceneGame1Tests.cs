@@ -141,14 +141,17 @@ public class SceneGame1Tests
 				Assert.True(scene.ParticleBestHitReplay.gameObject.activeSelf);
 			}
 			Land();
+			if (i == 2)
+			{
+				// The long sideways shot lands beyond the right-hand line.
+				Assert.Equal("Rotation", State(scene.ListOB[0]));
+				Assert.Equal("0", scene.LabelPrevScore.text);
+			}
 		}
-		// The sideways shots land beyond the right-hand line.
-		Assert.Equal("Rotation", State(scene.ListOB[1]));
-		Assert.Equal("0", scene.LabelPrevScore.text);
 	}
 
 	[Fact]
-	public void BunkerCountsOutOfBoundsAndFifteenSwingsEndWithTheGrade()
+	public void BunkerIsOutOfBoundsAndTheSwingLimitEndsWithTheGrade()
 	{
 		SceneKit.Reset();
 		GameScene1 scene = Build();

@@ -5,8 +5,8 @@ using Xunit;
 
 public class SceneGame2Tests
 {
-	// Game 2: the player group (players, tee, ball, arrow, its camera) is placed 6 m from the hole.
-	static GameScene2 Build()
+	// Game 2: the player group (players, tee, ball, arrow, its camera) is placed that far from the hole.
+	static GameScene2 Build(float distance)
 	{
 		SceneKit.Stage();
 		PlayerPrefs.SetString(GameKeys.kCurrentSelectPlayer, GamePlayerName.sGirl);
@@ -48,13 +48,14 @@ public class SceneGame2Tests
 		scene.SwingMaxPower = 0.05f;
 		scene.VelocityToPowerRate = 2;
 		scene.PositionToDistanceRate = 1;
-		scene.RandMinDistance = scene.RandMaxDistance = 6;
+		scene.RandMinDistance = scene.RandMaxDistance = distance;
 		scene.RotationPercent = rotation;
 		scene.ObjectBall = ball;
 		scene.UICamera = SceneKit.Add<Camera>("Root/UI Root/Camera");
 		scene.LabelDistance = SceneKit.Add<UILabel>("Root/UI Root/PanelMain/PanelTitle/PanelContent/PanelScore/SpriteDistance/LabelValue");
 		scene.LabelUseCount = SceneKit.Add<UILabel>("Root/UI Root/PanelMain/PanelTitle/PanelContent/PanelScore/SpriteUseCount/LabelValue");
 		SceneKit.Make("Root/UI Root/PanelMain/PanelTitle/PanelContent/SpriteLogoBack");
+		scene.SliderTest = SceneKit.Add<UISlider>("Root/UI Root/PanelMain/SliderTest");
 		scene.SpritePower = SceneKit.Add<UI2DSprite>("Root/UI Root/PanelMain/SpritePower");
 		scene.ObjectArrow = SceneKit.Make(player + "Arrow");
 		scene.ScriptArrow = scene.ObjectArrow.AddComponent<Mode2Arrow>();
@@ -109,7 +110,7 @@ public class SceneGame2Tests
 		SceneKit.Reset();
 		List<string> loaded = new List<string>();
 		EngineHost.LevelLoaded += loaded.Add;
-		GameScene2 scene = Build();
+		GameScene2 scene = Build(6);
 		Aim();
 		SceneKit.Peak(0.05f, 160);
 		Assert.Equal("1", scene.LabelUseCount.text);
@@ -128,7 +129,7 @@ public class SceneGame2Tests
 	public void PushesWaitForTheArrowLockAndThreePushesDoWell()
 	{
 		SceneKit.Reset();
-		GameScene2 scene = Build();
+		GameScene2 scene = Build(8);
 		Renderer arrow = scene.ObjectArrow.transform.GetChild(0).GetComponent<Renderer>();
 		SceneKit.Peak(0.05f, 160);
 		Assert.Equal("0", scene.LabelUseCount.text);
@@ -144,7 +145,7 @@ public class SceneGame2Tests
 
 		for (int i = 1; i <= 2; i++)
 		{
-			SceneKit.Peak(0.012f, 160);
+			SceneKit.Peak(0.015f, 160);
 			Assert.Equal(i.ToString(), scene.LabelUseCount.text);
 			Assert.False(Roll(scene, 15));
 			SceneKit.Run(1.1f);

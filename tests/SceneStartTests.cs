@@ -8,8 +8,8 @@ public class SceneStartTests
 	{
 		SceneKit.Stage();
 		SceneKit.Make("UI Root/PanelLogo/SpriteTitle");
-		SceneKit.Make("UI Root/PanelMain/ButtonMode_1/SpriteTitle/SpriteSelect");
-		SceneKit.Make("UI Root/PanelMain/ButtonMode_2/SpriteTitle/SpriteSelect");
+		SceneKit.Make("UI Root/PanelMain/ButtonMode_1/SpriteTitle/SpriteSelect").SetActive(false);
+		SceneKit.Make("UI Root/PanelMain/ButtonMode_2/SpriteTitle/SpriteSelect").SetActive(false);
 		SceneKit.Make("UI Root", typeof(Animator), typeof(StartScene));
 		SceneKit.Run(0.8f);
 	}
@@ -20,6 +20,8 @@ public class SceneStartTests
 		SceneKit.Reset();
 		Build();
 		SceneKit.Way(PlayBandDirection.Up);
+		Assert.True(SceneKit.Make("UI Root/PanelMain/ButtonMode_1/SpriteTitle/SpriteSelect").activeSelf);
+		Assert.False(SceneKit.Make("UI Root/PanelMain/ButtonMode_2/SpriteTitle/SpriteSelect").activeSelf);
 		SceneKit.Run(0.5f);
 		Assert.Equal(SceneNames.sGame1Scene, PlayerPrefs.GetString(GameKeys.kPrevSceneMode));
 		SceneKit.Run(1.1f);
