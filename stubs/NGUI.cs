@@ -14,7 +14,6 @@ public class UILabel : UIWidget
 
 public class UI2DSprite : UIWidget
 {
-	public Sprite sprite2D;
 	public float fillAmount = 1f;
 }
 
@@ -25,5 +24,4 @@ public class UISlider : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
-	public bool isEnabled = true;
 }

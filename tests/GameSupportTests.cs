@@ -2,7 +2,6 @@
 // grid (J36), the calibration warning (J38), water tiles (J39), English layout (J40), and the
 // calmefen action and carousel rules the scenes rest on.
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using calmefen;
@@ -10,13 +9,11 @@ using Xunit;
 
 public class GameSupportTests
 {
-    // SceneManager keeps its singleton in statics; LanguageManager forgets destroyed objects and
+    // The scenes' statics reset as for a scene (on the default platform); LanguageManager forgets destroyed objects and
     // takes the (reset) system language again.
     static void ResetGame()
     {
-        EngineHost.Reset();
-        typeof(SceneManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(SceneManager).GetField("_isInitEnd", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        SceneKit.Reset(RuntimePlatform.WindowsEditor);
         LanguageManager.autoChangeLanguage();
     }
 
@@ -30,17 +27,6 @@ public class GameSupportTests
         var child = new GameObject(name);
         child.transform.SetParent(parent.transform);
         return child;
-    }
-
-    // The scene change prefab: an animated effect with a Chinese and an English logo.
-    static void RegisterSceneChangeEffect()
-    {
-        var effect = new GameObject("qiehuan_baiping_1");
-        effect.AddComponent<Animator>();
-        var quad = Child(effect, "Quad");
-        Child(quad, "logo_2");
-        Child(quad, "logo_2_eng").SetActive(false);
-        EngineHost.RegisterResource("Effect/prefab/qiehuan_baiping_1", effect);
     }
 
     [Fact]
@@ -114,7 +100,7 @@ public class GameSupportTests
     public void GameEnd_ShowsSceneChange_LoadsResultInTheMiddle_EffectRemovesItselfAtTheEnd()
     {
         ResetGame();
-        RegisterSceneChangeEffect();
+        SceneKit.SceneChangeEffect();
         var sceneObject = new GameObject("GameScene");
         sceneObject.AddComponent<GameScene1>().enabled = false;
         var player = new GameObject("Man");
@@ -321,7 +307,7 @@ public class GameSupportTests
         LanguageManager.autoChangeLanguage();
         Near(new Vector3(0, 250, 0), title.transform.localPosition);
 
-        RegisterSceneChangeEffect();
+        SceneKit.SceneChangeEffect();
         GameGlobleFunc.showSceneChangeAction(null);
         SceneChangeEvent change = Object.FindObjectOfType<SceneChangeEvent>();
         Assert.False(change.transform.Find("Quad/logo_2").gameObject.activeSelf);

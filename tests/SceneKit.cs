@@ -68,6 +68,12 @@ static class SceneKit
 		foreach (string n in new[] { "dust", "Hole_01", "Hole_02", "lake", "territory" }) Make("PanelGolf/" + n);
 		Make("PanelGolf/territory").tag = PlayBandMouse.TagClick;
 		EngineHost.RegisterResource("prefab/PanelGolf", golf);
+		SceneChangeEffect();
+	}
+
+	// The scene change prefab: an animated effect with a Chinese and an English logo.
+	public static void SceneChangeEffect()
+	{
 		GameObject fx = Make("qiehuan_baiping_1", typeof(Animator));
 		Make("qiehuan_baiping_1/Quad/logo_2");
 		Make("qiehuan_baiping_1/Quad/logo_2_eng").SetActive(false);
@@ -83,12 +89,7 @@ static class SceneKit
 	// PlayBand hands it over, then a frame.
 	public static PlayBandData Feed(float pitch)
 	{
-		PlayBandData data = new PlayBandData();
-		data.Rotation = Quaternion.Euler(pitch, 0, 0);
-		data.EulerAngles = PlayBandDevice.QuaternionToEulerAngle(data.Rotation, true);
-		PlayBand.Device1.Update(0.025f, true, data);
-		EngineHost.Frame();
-		return data;
+		return Band.Feed(PlayBand.Device1, Quaternion.Euler(pitch, 0, 0), Vector3.zero);
 	}
 
 	// The band's peak event: samples of that speed, the last one heading that way.

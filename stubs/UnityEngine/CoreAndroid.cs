@@ -7,7 +7,7 @@ using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		internal object m_Object;
 		internal Type m_Type;
@@ -23,7 +23,6 @@ namespace UnityEngine
 			object v = f != null ? f.GetValue(null) : m_Type.GetProperty(fieldName, flags).GetValue(null);
 			return Wrap<R>(v);
 		}
-		public void Dispose() { }
 
 		object Invoke(object target, string methodName, object[] args)
 		{

@@ -20,7 +20,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
 
 		// Engine parts (Rigidbody, Animator, AudioSource ...) override these to advance each frame.
 		internal virtual void EngineFixedUpdate(float dt) { }
@@ -85,7 +84,6 @@ namespace UnityEngine
 	{
 		internal bool m_Done;
 		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : 0f; } }
 	}
 
 	public sealed class Coroutine : YieldInstruction

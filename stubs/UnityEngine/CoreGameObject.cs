@@ -88,9 +88,8 @@ namespace UnityEngine
 		}
 
 		// ---- messages ----
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		public void SendMessage(string methodName) { SendMessage(methodName, null); }
+		public void SendMessage(string methodName, object value)
 		{
 			if (!activeInHierarchy) return;
 			bool received = false;
@@ -102,7 +101,7 @@ namespace UnityEngine
 				received = true;
 				EngineHost.Call((MonoBehaviour)c, m, m.GetParameters().Length == 0 ? null : new object[] { value });
 			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
+			if (!received)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 		static MethodInfo FindReceiver(Type t, string name, object value)

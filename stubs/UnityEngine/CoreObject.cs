@@ -8,8 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
 	public class Object
 	{
 		internal bool m_Destroyed;

@@ -175,15 +175,14 @@ namespace UnityEngine
 	public class WWW
 	{
 		public string text { get; private set; }
-		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
 
 		public WWW(string url)
 		{
 			string path = url.StartsWith("file://") ? url.Substring(7) : url;
-			try { bytes = File.ReadAllBytes(path); text = System.Text.Encoding.UTF8.GetString(bytes); }
-			catch (Exception e) { error = e.Message; text = ""; bytes = new byte[0]; }
+			try { text = System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(path)); }
+			catch (Exception e) { error = e.Message; text = ""; }
 		}
 	}
 }

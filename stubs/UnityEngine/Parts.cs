@@ -11,10 +11,7 @@ namespace UnityEngine
 	{
 		internal string m_Name;
 		public float normalizedTime { get; internal set; }
-		public float length { get { return Animator.StateLength; } }
 		public float speed { get; internal set; }
-		public int shortNameHash { get { return Animator.StringToHash(m_Name); } }
-		public int fullPathHash { get { return Animator.StringToHash("Base Layer." + m_Name); } }
 		public bool IsName(string name) { return name == m_Name || name == "Base Layer." + m_Name; }
 	}
 
@@ -52,31 +49,17 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value) { m_Params[name] = value; }
 		public bool GetBool(string name) { object v; return m_Params.TryGetValue(name, out v) && v is bool && (bool)v; }
-		public void SetFloat(string name, float value) { m_Params[name] = value; }
-		public float GetFloat(string name) { object v; return m_Params.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
-		public void SetInteger(string name, int value) { m_Params[name] = value; }
-		public int GetInteger(string name) { object v; return m_Params.TryGetValue(name, out v) && v is int ? (int)v : 0; }
-		public void SetTrigger(string name) { m_Params[name] = true; }
-		public void ResetTrigger(string name) { m_Params.Remove(name); }
-
-		public static int StringToHash(string name)
-		{
-			uint h = 2166136261;
-			foreach (char c in name ?? "") h = (h ^ c) * 16777619;
-			return (int)h;
-		}
 	}
 
 	// ---- Audio: silent; a clip "plays" for its length ----
 	public class AudioClip : Object
 	{
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
 		public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 		}
 	}
 
@@ -84,15 +67,12 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1f;
 		public float time;
-		bool m_Playing, m_Paused;
+		bool m_Playing;
 
-		public bool isPlaying { get { return m_Playing && !m_Paused; } }
-		public void Play() { if (clip == null) return; m_Playing = true; m_Paused = false; time = 0f; }
-		public void Stop() { m_Playing = false; m_Paused = false; time = 0f; }
-		public void Pause() { m_Paused = true; }
-		public void UnPause() { m_Paused = false; }
+		public bool isPlaying { get { return m_Playing; } }
+		public void Play() { if (clip == null) return; m_Playing = true; time = 0f; }
+		public void Stop() { m_Playing = false; time = 0f; }
 
 		internal override void EngineUpdate(float dt)
 		{
@@ -168,13 +148,11 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
-		public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
 	}
-	public class BoxCollider : Collider { public Vector3 center; public Vector3 size = Vector3.one; }
-	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
-	public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f; public float height = 2f; }
-	public class MeshCollider : Collider { public bool convex; }
+	public class BoxCollider : Collider { }
+	public class SphereCollider : Collider { }
+	public class CapsuleCollider : Collider { }
+	public class MeshCollider : Collider { }
 
 	public class Collision
 	{
@@ -183,27 +161,14 @@ namespace UnityEngine
 		public Collider collider { get; private set; }
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-		public Vector3 relativeVelocity;
-	}
-
-	public struct Ray
-	{
-		public Vector3 origin;
-		Vector3 m_Direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; m_Direction = direction.normalized; }
-		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return origin + m_Direction * distance; }
 	}
 
 	public struct RaycastHit
 	{
 		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public static class Physics
@@ -211,16 +176,12 @@ namespace UnityEngine
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		internal static void EngineReset() { gravity = new Vector3(0f, -9.81f, 0f); }
 
-		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(origin, direction, out h, Mathf.Infinity); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, Mathf.Infinity); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
 		{
 			RaycastHit[] all = RaycastAll(origin, direction, maxDistance);
 			hitInfo = all.Length > 0 ? all[0] : default(RaycastHit);
 			return all.Length > 0;
 		}
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity) { return RaycastAll(ray.origin, ray.direction, maxDistance); }
 
 		// Nearest first.
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity)
@@ -236,7 +197,7 @@ namespace UnityEngine
 					if (!c.enabled) continue;
 					float t = (go.transform.position.y - origin.y) / d.y;
 					if (t < 0f || t > maxDistance) continue;
-					hits.Add(new RaycastHit { point = origin + d * t, normal = d.y < 0f ? Vector3.up : Vector3.down, distance = t, collider = c });
+					hits.Add(new RaycastHit { point = origin + d * t, distance = t, collider = c });
 				}
 			}
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
@@ -244,39 +205,23 @@ namespace UnityEngine
 		}
 	}
 
-	// ---- Camera: pinhole (or orthographic) projection onto pixelWidth x pixelHeight ----
+	// ---- Camera: pinhole projection onto pixelWidth x pixelHeight ----
 	public class Camera : Behaviour
 	{
 		static Camera s_Current;
 		internal static void EngineReset() { s_Current = null; }
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public bool orthographic;
-		public float orthographicSize = 5f;
 		public int pixelWidth { get; set; } = 1280;
 		public int pixelHeight { get; set; } = 720;
 		public float aspect { get { return (float)pixelWidth / pixelHeight; } }
 
 		// The camera now rendering; there is no rendering here, so the host sets it.
 		public static Camera current { get { return s_Current != null ? s_Current : null; } set { s_Current = value; } }
-		public static Camera main
-		{
-			get
-			{
-				foreach (GameObject go in EngineHost.s_Objects.ToArray())
-					if (go != null && go.activeInHierarchy && go.tag == "MainCamera")
-					{
-						Camera c = go.GetComponent<Camera>();
-						if (c != null && c.enabled) return c;
-					}
-				return null;
-			}
-		}
 
 		Vector2 HalfExtent(float depth)
 		{
-			float h = orthographic ? orthographicSize : depth * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float h = depth * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			return new Vector2(h * aspect, h);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 position)
@@ -294,14 +239,10 @@ namespace UnityEngine
 	}
 
 	// ---- Rendering: state only ----
-	public class Texture : Object
-	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
-	}
+	public class Texture : Object { }
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public struct Rect
@@ -313,19 +254,13 @@ namespace UnityEngine
 
 	public sealed class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, pivot = pivot }; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { rect = rect }; }
 	}
 
 	public class Material : Object
 	{
 		Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-		public Material() { }
-		public Material(Material source) { name = source.name; m_Colors = new Dictionary<string, Color>(source.m_Colors); mainTexture = source.mainTexture; }
-		public Texture mainTexture;
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public void SetColor(string name, Color value) { m_Colors[name] = value; }
 		public Color GetColor(string name) { Color c; return m_Colors.TryGetValue(name, out c) ? c : Color.white; }
 	}
@@ -335,8 +270,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		Material m_Material;
 		public Material material { get { return m_Material ?? (m_Material = new Material()); } set { m_Material = value; } }
-		public Material sharedMaterial { get { return m_Material; } set { m_Material = value; } }
-		public Material[] materials { get { return new[] { material }; } set { m_Material = value.Length > 0 ? value[0] : null; } }
 	}
 	public class MeshRenderer : Renderer { }
 
@@ -350,16 +283,8 @@ namespace UnityEngine
 	{
 		List<Vector3> m_Positions = new List<Vector3> { Vector3.zero, Vector3.zero };
 		public float startWidth = 1f, endWidth = 1f;
-		public bool useWorldSpace = true;
-		public int positionCount
-		{
-			get { return m_Positions.Count; }
-			set { while (m_Positions.Count < value) m_Positions.Add(Vector3.zero); if (m_Positions.Count > value) m_Positions.RemoveRange(value, m_Positions.Count - value); }
-		}
-		public void SetVertexCount(int count) { positionCount = count; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-		public Vector3 GetPosition(int index) { return m_Positions[index]; }
 	}
 
 	public class TrailRenderer : Renderer
@@ -377,9 +302,6 @@ namespace UnityEngine
 		public float duration = 5f;
 		public float startDelay;
 		public float startLifetime = 5f;
-		public float startSpeed = 5f;
-		public float startSize = 1f;
-		public Color startColor = Color.white;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }

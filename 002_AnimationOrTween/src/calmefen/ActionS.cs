@@ -106,8 +106,7 @@ namespace calmefen
 
         public static bool hasAction( GameObject target )
         {
-            ActionManager manager = target.GetComponent<ActionManager>();
-            return manager != null && manager.findAction( null ) != null;
+            return findAction( target, null ) != null;
         }
 
         public static ActionS findAction( GameObject target, string name )
@@ -118,11 +117,7 @@ namespace calmefen
 
         public static void stopAction( GameObject target )
         {
-            ActionManager manager = target.GetComponent<ActionManager>();
-            if( manager != null )
-            {
-                manager.stopActions( null );
-            }
+            stopActionByName( target, null );
         }
 
         public static void stopActionByName( GameObject target, string name )
