@@ -25,7 +25,7 @@ static class Band
 	{
 		PlayBandData data = new PlayBandData();
 		data.Rotation = q;
-		data.EulerAngles = PlayBandDevice.QuaternionToEulerAngle(q, true);
+		data.EulerAngles = PlayBandDevice.QuaternionToEulerAngle(q);
 		data.Acceleration = acc;
 		d.Update(Dt, true, data);
 		EngineHost.Frame(Dt);
@@ -176,23 +176,21 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J7_TurningTheWristRaisesRotateEvents()
+	public void J7_TurningTheWristAcrossItsRestHeadingRaisesOneRotateEventATurn()
 	{
-		PlayBandDevice d = Band.Connected();
+		// Samples of 16 frames: a wobble of 1.8° either side of rest, 27° one way, rest, 27° the
+		// other way, rest, and the wobble again.
+		var samples = new List<string>();
+		foreach (string turn in new[] { "w", "0.9724,0,0,0.2334", "w", "0.9724,0,0,-0.2334", "w", "w" })
+			for (int i = 0; i < 16; i++)
+				samples.Add((turn == "w" ? (i % 2 == 0 ? "0.99988,0,0,0.0157" : "0.99988,0,0,-0.0157") : turn) + ",0,0,0");
+		Band.Start(samples.ToArray());
 		var ways = new List<PlayBandAngleWay>();
-		d.mTriggerRotateAngle = 20f;
-		d.mTriggerRotateLockTime = 0.3f;
-		d.OnRotateTriggerEvent += ways.Add;
-		Band.Feed(d, new Quaternion(0, 0, 0.1f, 1), Vector3.zero);
-		Band.Feed(d, new Quaternion(0, 0, 0.3f, 1), Vector3.zero);
-		Band.Feed(d, new Quaternion(0, 0, 0.1f, 1), Vector3.zero);
-		Assert.Equal(new[] { PlayBandAngleWay.ZWay_Left }, ways);
-		for (int i = 0; i < 12; i++)
-		{
-			Band.Feed(d, new Quaternion(0, 0, 0.3f, 1), Vector3.zero);
-		}
-		Band.Feed(d, new Quaternion(0, 0, 0.1f, 1), Vector3.zero);
-		Assert.Equal(new[] { PlayBandAngleWay.ZWay_Left, PlayBandAngleWay.ZWay_Right }, ways);
+		PlayBand.Device1.mTriggerRotateAngle = 20f;
+		PlayBand.Device1.mTriggerRotateLockTime = 0.3f;
+		PlayBand.Device1.OnRotateTriggerEvent += ways.Add;
+		EngineHost.Frames(samples.Count + 2);
+		Assert.Equal(new[] { PlayBandAngleWay.ZWay_Left, PlayBandAngleWay.ZWay_Right, PlayBandAngleWay.ZWay_Right, PlayBandAngleWay.ZWay_Left }, ways);
 	}
 
 	[Fact]
@@ -203,7 +201,7 @@ public class BandJobTests
 		d.mFixedNorthAngleX = 10f;
 		Band.Near(new Vector3(-8, -45, 0), Band.Feed(d, q, Vector3.zero).EulerAngles);
 		d.useOriginalAngle(true);
-		Band.Near(new Vector3(45, 352, 0), Band.Feed(d, q, Vector3.zero).EulerAngles);
+		Band.Near(new Vector3(45, -8, 0), Band.Feed(d, q, Vector3.zero).EulerAngles);
 
 		d.useOriginalAngle(false);
 		d.mFixedNorthAngleX = 0f;

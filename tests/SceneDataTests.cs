@@ -18,6 +18,11 @@ public class SceneDataTests
 		Assert.Equal(25f, last.frame);
 		Assert.Equal(2.84f, last.Az);
 		Assert.Equal(0.3053f, last.Vz);
+
+		// A wrong name is a harmless mistake: no reader, and the error logged.
+		var errors = SceneKit.Errors();
+		Assert.Null(calmefen.Reader.createWithResources("NoSuchFile"));
+		Assert.Equal(new[] { "can't createWithResources FilePath = NoSuchFile" }, errors);
 	}
 
 	[Fact]

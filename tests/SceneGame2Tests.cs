@@ -1,5 +1,7 @@
 using CavyPlayBand;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -104,17 +106,24 @@ public class SceneGame2Tests
 		return false;
 	}
 
+	// A fresh run: the band, held at the heading that points the arrow at the hole, is pushed
+	// once the arrow has locked; its samples come from the plugin's sample file.
 	[Fact]
 	public void OnePushIntoTheHoleIsAHoleInOne()
 	{
 		SceneKit.Reset();
+		List<string> samples = new List<string>();
+		for (int i = 0; i < 100 + Band.Swing.Length; i++)
+			samples.Add("0.4581,-0.8889,0,0,0," + (i < 100 ? 0 : Band.Swing[i - 100]).ToString(CultureInfo.InvariantCulture) + ",0");
+		com.playband.unityplugin.PlayBandPlugin.SampleFile = Path.GetTempFileName();
+		File.WriteAllLines(com.playband.unityplugin.PlayBandPlugin.SampleFile, samples);
 		List<string> loaded = new List<string>();
 		EngineHost.LevelLoaded += loaded.Add;
 		GameScene2 scene = Build(6);
-		Aim();
-		SceneKit.Peak(0.05f, 160);
-		Assert.Equal("1", scene.LabelUseCount.text);
+		SceneKit.Run(1.2f);
+		Assert.Equal("0", scene.LabelUseCount.text);
 		Assert.True(Roll(scene, 10));
+		Assert.Equal("1", scene.LabelUseCount.text);
 		Assert.Equal(1, PlayerPrefs.GetInt(GameKeys.kSwingCount));
 		Assert.Equal((int)GameEndType.HoleInOne, PlayerPrefs.GetInt(GameKeys.kGameEndType));
 		Assert.Equal(SceneNames.sGame2Scene, PlayerPrefs.GetString(GameKeys.kPrevSceneMode));

@@ -10,17 +10,21 @@ public class StoreJobTests
 	static string User() { return PlayerPrefs.GetString("SyneRio_SignIn_UserName"); }
 
 	[Fact]
-	public void J14_SignIn_ByPhone_CachedToken_ThenByEmail()
+	public void J14_SignIn_ByPhoneAfterAWrongPassword_CachedToken_ThenByEmail()
 	{
 		StoreKit.Reset();
 		StoreKit.Account(PhoneA, "pa");
 		StoreKit.Account(MailB, "pb");
 		List<string> signedIn = new List<string>();
-		SyneRio.OnSignInResponse += r => signedIn.Add(r.userName);
+		SyneRio.OnSignInResponse += r => { if (r.OKRequest()) signedIn.Add(r.userName); };
 
 		SyneRio.SignIn();
 		Assert.Equal("SignIn", StoreKit.Shown());
 		SyneRioUIPanelSignIn.Instance.inputAccount.text = PhoneA;
+		SyneRioUIPanelSignIn.Instance.inputPassword.text = "bad";
+		SyneRioUIPanelSignIn.Instance.ButtonSignInClick();
+		StoreKit.Settle();
+		SyneRioUIPanelSignInPasswordFailed.Instance.ButtonInputClick();
 		SyneRioUIPanelSignIn.Instance.inputPassword.text = "pa";
 		SyneRioUIPanelSignIn.Instance.ButtonSignInClick();
 		StoreKit.Settle();
@@ -28,7 +32,7 @@ public class StoreJobTests
 		Assert.Equal(1, StoreKit.Dismissed);
 		Assert.Equal(PhoneA, User());
 		Assert.Equal(SyneRioService.Instance.Token, PlayerPrefs.GetString("SyneRio_SignIn_Token"));
-		Assert.Contains(SyneRioLogEventType.USER_ONLINE, SyneRioService.Instance.logEvents);
+		Assert.Single(SyneRioService.Instance.logEvents, SyneRioLogEventType.USER_ONLINE);
 
 		// A live cached token signs in at once, without the panel.
 		SyneRio.SignIn();
@@ -273,6 +277,8 @@ public class StoreJobTests
 
 		StoreKit.SignIn(PhoneA, "pa");
 		Assert.Equal("", StoreKit.Shown());
+		Assert.Equal(SyneRioService.Instance.Token, PlayerPrefs.GetString("SyneRio_SignIn_Token"));
+		Assert.Single(SyneRioService.Instance.logEvents, SyneRioLogEventType.USER_ONLINE);
 	}
 
 	[Fact]

@@ -45,6 +45,12 @@ public class StoreRuleTests
 		SyneRioUIPanelSignInAccountFailed.Instance.ButtonSignUpClick();
 		Assert.Equal("SignUpPhone", StoreKit.Shown());
 		Assert.False(PlayerPrefs.HasKey("SyneRio_SignIn_Token"));
+
+		// Failed tries, the panels dismissed, then a sign-in: it goes online once.
+		SyneRioUIManager.Instance.HideAllPanels(true);
+		StoreKit.SignIn(PhoneA, "pa");
+		Assert.True(PlayerPrefs.HasKey("SyneRio_SignIn_Token"));
+		Assert.Single(SyneRioService.Instance.logEvents, SyneRioLogEventType.USER_ONLINE);
 	}
 
 	[Fact]

@@ -107,7 +107,7 @@ namespace CavyPlayBand
 			}
 			PlayBandData data = new PlayBandData();
 			data.Rotation = new Quaternion(v[1], v[2], v[3], v[0]);
-			data.EulerAngles = PlayBandDevice.QuaternionToEulerAngle(data.Rotation, true);
+			data.EulerAngles = PlayBandDevice.QuaternionToEulerAngle(data.Rotation);
 			data.Acceleration = new Vector3(v[4], v[5], v[6]);
 			Device1.Update(Time.deltaTime, true, data);
 		}

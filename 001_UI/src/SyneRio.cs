@@ -93,6 +93,8 @@ public class SyneRio : MonoBehaviour
             return;
         }
 
+        SyneRio.OnSignInResponse -= OnUISignInResponse;
+        SyneRio.OnSignInResponse += OnUISignInResponse;
         //local token is alive
         if (LocalTokenAlive())
         {
@@ -106,12 +108,10 @@ public class SyneRio : MonoBehaviour
             response.time = eventTime;
             SyneRioService.Instance.Token = PlayerPrefs.GetString("SyneRio_SignIn_Token");
 
-            SyneRio.OnSignInResponse += OnUISignInResponse;
             SyneRio.OnSignInResponse(response);
         }
         else
         {
-            SyneRio.OnSignInResponse += OnUISignInResponse;
             SyneRioUIPanelSignIn.Instance.Show();
         }
     }
@@ -278,15 +278,17 @@ public class SyneRio : MonoBehaviour
             SyneRioUIPanelErrorReport.Instance.textTitle.text = "发生错误";
             SyneRioUIPanelErrorReport.Instance.textContent.text = "用户登入权限失效，请重新登入";
             SyneRioUIPanelErrorReport.Instance.showPanel = SyneRioUIManager.Instance.panelSignIn;
+            SyneRio.OnSignInResponse -= OnUISignInResponse;
+            SyneRio.OnSignInResponse += OnUISignInResponse;
             SyneRioUIPanelErrorReport.Instance.Show();
         }
     }
 
     static void OnUISignInResponse(SyneRioSignInResponse response)
     {
-        SyneRio.OnSignInResponse -= OnUISignInResponse;
         if (response.OKRequest())
         {
+            SyneRio.OnSignInResponse -= OnUISignInResponse;
             StoreLocalToken(response.token, response.userName, response.time.ToString(), System.DateTime.Now.Ticks.ToString());
             SyneRioService.Instance.ExtendToken();
             SyneRioService.Instance.SendLogEvent(SyneRioLogEventType.USER_ONLINE, null);
@@ -302,6 +304,7 @@ public class SyneRio : MonoBehaviour
             ClearLocalToken();
         }
 
+        SyneRio.OnSignInResponse -= OnUISignInResponse;
         SyneRio.OnSignInResponse += OnUISignInResponse;
         SyneRioUIPanelSignIn.Instance.init();
         SyneRioUIPanelSignIn.Instance.Show();

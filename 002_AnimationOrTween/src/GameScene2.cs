@@ -48,7 +48,9 @@ public class GameScene2 : GameScene {
         _fVelocityZero = 0.02f;
         PlayBand.Device1.mTriggerMinPeakZoneV = SwingNeedPower;
         PlayBand.Device1.mTriggerMaxPeakZoneV = 10f;
+        PlayBand.Device1.mTriggerPeakLockTime = 0.1f;
         PlayBand.Device1.mTriggerPeakZoneLockTime = 0.1f;
+        PlayBand.Device1.mTriggerPeakRetainTime = 0.1f;
         _vec3StateAnglePrepare = new Vector3(160, 0, 120);
         _vec3StateAngleLiftUp = new Vector3 (0, 0.2f, _vec3StateAngleLiftUp.z);
         _strIdle = "PushIdle";

@@ -143,8 +143,9 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
-		// A registered object, else a text file under ResourcesFolder as TextAsset, else a blank
-		// placeholder named after the file (an empty prefab, or an empty asset of the asked type).
+		// A registered object, else a text file under ResourcesFolder as TextAsset, else for a typed
+		// load a blank placeholder named after the file (an empty prefab, or an empty asset of the
+		// asked type); an untyped load of a missing resource gives null, as the engine's does.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Object o;
@@ -157,6 +158,10 @@ namespace UnityEngine
 					foreach (string f in Directory.GetFiles(dir, file + ".*"))
 						if (Path.GetFileNameWithoutExtension(f) == file)
 							return new TextAsset(File.ReadAllText(f)) { name = file };
+			}
+			if (systemTypeInstance == typeof(Object))
+			{
+				return null;
 			}
 			if (systemTypeInstance.IsAssignableFrom(typeof(GameObject)))
 			{
