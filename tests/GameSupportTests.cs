@@ -60,9 +60,16 @@ public class GameSupportTests
         bool loadEnd = false;
         SceneManager.getInstance().CallFuncLoadEnd = () => loadEnd = true;
         SceneManager.loadSceneAsync(SceneNames.sResultScene);
-        Assert.True(loadEnd);
+        SceneManager.loadSceneAsync(SceneNames.sStartScene);
+        Assert.True(SceneManager.isLoading());
         EngineHost.Frame();
+        Assert.False(loadEnd);
         Assert.Equal(SceneNames.sResultScene, Application.loadedLevelName);
+        EngineHost.Frame();
+        Assert.True(loadEnd);
+        Assert.False(SceneManager.isLoading());
+        SceneManager.loadSceneAdditiveAsync(SceneNames.sStartScene);
+        Assert.True(SceneManager.isLoading());
         Assert.True(owner == null);
         Assert.True(SceneManager.getInstance() != null);
     }
@@ -169,6 +176,8 @@ public class GameSupportTests
         Vector3 position = camera.transform.position;
         Near(new Vector3(6, 2, 5), position, 0.05f);
         Assert.True(Vector3.Angle(camera.transform.forward, ball.transform.position - position) < 1f);
+        follow.enabled = false;
+        Near(position, camera.transform.position);
     }
 
     [Fact]
@@ -243,6 +252,13 @@ public class GameSupportTests
         Near(new Vector3(0.5f, -1, 0.5f), lights[3].position, 0.02f);
         EngineHost.Frames(15);
         Near(new Vector3(0.25f, -1, 0), lights[0].position, 0.02f);
+
+        // A line layout with debug drawing: each point gets its debug line.
+        var errors = SceneKit.Errors();
+        grid.OpenDebugDraw = true;
+        grid.createLine(2, Vector3.forward, 0.5f);
+        EngineHost.Frame();
+        Assert.Empty(errors);
     }
 
     [Fact]

@@ -30,14 +30,16 @@ public class SceneAutoTestTests
 	}
 
 	[Fact]
-	public void RoundsSendTheirMessageLoopTimePlusOneTimes()
+	public void RoundsSendTheirMessageLoopTimeTimes()
 	{
 		SceneKit.Reset();
 		AutoTest.OpenAutoTest = true;
 		SelectScene scene = Select();
-		Test("A", "OnClickRight", scene.gameObject);
+		Test("A", "OnClickRight", scene.gameObject).ListTestInfo[0].LoopTime = 2;
 		SceneKit.Run(1.3f);
 		Assert.Equal(GamePlayerName.sGirl, Selected(scene));
+		SceneKit.Run(1.5f);
+		Assert.Equal(GamePlayerName.sWomam, Selected(scene));
 		SceneKit.Run(1.5f);
 		Assert.Equal(GamePlayerName.sWomam, Selected(scene));
 	}

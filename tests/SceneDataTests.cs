@@ -44,12 +44,13 @@ public class SceneDataTests
 	{
 		SceneKit.Reset();
 		string path = Path.GetTempFileName();
-		File.WriteAllText(path, "FPS 40\nBandData 1\n");
+		File.WriteAllText(path, "FPS 40\n\nBandData 1\n");
 		foreach (RuntimePlatform platform in new[] { RuntimePlatform.Android, RuntimePlatform.WindowsEditor })
 		{
 			Application.platform = platform;
 			calmefen.Reader reader = calmefen.Reader.createWithStreamingAssets(path);
 			Assert.Equal("FPS 40", reader.readLine());
+			Assert.Equal("", reader.readLine());
 			Assert.Equal("BandData 1", reader.readLine());
 			Assert.Null(reader.readLine());
 		}

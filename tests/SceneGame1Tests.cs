@@ -151,6 +151,22 @@ public class SceneGame1Tests
 	}
 
 	[Fact]
+	public void WithNoPlayerChosenTheGirlPlaysAndALevelArmHoldsHalfThePrepare()
+	{
+		SceneKit.Reset();
+		Build();
+		PlayerPrefs.DeleteKey(GameKeys.kCurrentSelectPlayer);
+		SceneKit.Run(1.1f);
+		GameObject player = GameObject.Find("Player/Girl");
+		Assert.True(player.activeSelf);
+		// Level, the band is halfway from the prepare angle to the lift-up angle.
+		for (int i = 0; i < 40; i++) SceneKit.Feed(0);
+		AnimatorStateInfo state = player.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0);
+		Assert.True(state.IsName(ActionNames.sGameMode1_PlayerPrepare));
+		Assert.Equal(0.5f, state.normalizedTime, 2);
+	}
+
+	[Fact]
 	public void BunkerIsOutOfBoundsAndTheSwingLimitEndsWithTheGrade()
 	{
 		SceneKit.Reset();
@@ -160,6 +176,7 @@ public class SceneGame1Tests
 		SceneKit.Run(0.3f);
 		SceneKit.Hit(GameObject.Find("PanelGolf/dust"));
 		Assert.True(scene.EffectBallInBunker.activeSelf);
+		Assert.Single(scene.GetComponents<AudioSource>(), a => a.clip.name == "glf_017");
 		Assert.Equal(Vector3.zero, scene.ObjectBall.GetComponent<Rigidbody>().velocity);
 		SceneKit.Run(1.7f);
 		Assert.Equal("Rotation", State(scene.ListOB[0]));

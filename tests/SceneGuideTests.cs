@@ -46,6 +46,8 @@ public class SceneGuideTests
 		control.NextStep(true);
 		Assert.Equal("PanelMain", button1.transform.parent.name);
 		Assert.False(control.guideList[1].ShowObjs[0].activeSelf);
+		Assert.False(control.gameObject.activeSelf);
+		Assert.Null(control.getCurrentStep());
 	}
 
 	[Fact]
@@ -60,6 +62,8 @@ public class SceneGuideTests
 		control.guideList[1].HighLightTime = 100;
 		control.gameObject.SetActive(true);
 		SceneKit.Run(0.1f);
+		SceneKit.Way(PlayBandDirection.Up, 45);
+		SceneKit.Run(0.4f);
 		SceneKit.Way(PlayBandDirection.Left);
 		Assert.Equal("GuideStep2", control.getCurrentStep().name);
 		SceneKit.Run(0.7f);

@@ -48,6 +48,7 @@ public class SceneResultTests
 		Assert.Equal("150", scene.LabelMaxDistance.text);
 		Assert.Equal("15", scene.LabelCurrentScore.text);
 		Assert.Equal(150, PlayerPrefs.GetInt(string.Format(GameKeys.kFormatRank1, 1)));
+		Assert.Equal(120, PlayerPrefs.GetInt(string.Format(GameKeys.kFormatRank1, 2)));
 		Assert.True(Message(scene.PanelGame1, 4));
 		Assert.False(Message(scene.PanelGame1, 0));
 		Assert.False(scene.PanelGame2.activeSelf);
@@ -94,7 +95,7 @@ public class SceneResultTests
 		for (int i = 0; i < 20; i++) table[i] = 300 - i * 10;
 		Rank(GameKeys.kFormatRank1, table);
 		ResultScene scene = Build();
-		Assert.InRange(int.Parse(scene.LabelCurrentRank.text), 21, 22);
+		Assert.Equal("21", scene.LabelCurrentRank.text);
 		for (int i = 0; i < 20; i++) Assert.Equal(table[i], PlayerPrefs.GetInt(string.Format(GameKeys.kFormatRank1, i)));
 		Assert.True(Message(scene.PanelGame1, 0));
 	}

@@ -155,10 +155,10 @@ public class AutoTest : MonoBehaviour
                 {
                     _onCallNextTest();
                 }
-                // An entry runs LoopTime + 1 rounds. With LoopTime 1, CurrentLoop goes from 0 to 1
-                // and the entry stays, then from 1 to 2 and the index advances.
+                // An entry runs LoopTime rounds. With LoopTime 1, CurrentLoop goes from 0 to 1 and
+                // the index advances.
                 ++autoInfo.CurrentLoop;
-                if(autoInfo.CurrentLoop > autoInfo.LoopTime)
+                if(autoInfo.CurrentLoop >= autoInfo.LoopTime)
                     ++_iCurrentIndex;
                 _isWaitEnd = false;
                 _isReFlag = false;
@@ -234,7 +234,8 @@ public class AutoTest : MonoBehaviour
             Debug.LogError ("not find parent, please check path and actived!");
             return null;
         }
-        return parent.transform.FindChild(strSon).gameObject;
+        Transform son = parent.transform.FindChild(strSon);
+        return son == null ? null : son.gameObject;
     }
 
     void saveNextTest()

@@ -72,6 +72,7 @@ public class BandDataLoader : MonoBehaviour
 		
 		if(tmpStrings.Length != 17){
 			SceneManager.Log("BandData has Error!!");
+			return;
 		}
 		
 		recordData.frame = float.Parse(tmpStrings[0]);

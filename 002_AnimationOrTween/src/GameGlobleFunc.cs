@@ -239,7 +239,7 @@ public class GameGlobleFunc
         calmefen.ScaleTo action0 = calmefen.ScaleTo.create( new Vector3( 1.5f, 1.5f, 1.5f ), 0.2f );
         calmefen.Accelerate action1 = calmefen.Accelerate.create( action0, new calmefen.Accelerate.ControlPoint( 0, 0.5f ), new calmefen.Accelerate.ControlPoint( 0.5f, 2 ), new calmefen.Accelerate.ControlPoint( 1, 4 ) );
         calmefen.ScaleTo action2 = calmefen.ScaleTo.create( new Vector3( 1, 1, 1 ), 0.15f );
-        calmefen.Sequeue action3 = calmefen.Sequeue.create( new calmefen.ActionS[] { action0, action2 } );
+        calmefen.Sequeue action3 = calmefen.Sequeue.create( new calmefen.ActionS[] { action1, action2 } );
         action3.onCompleteFunc = onCompleteFunc;
         action3.runAction( button );
     }

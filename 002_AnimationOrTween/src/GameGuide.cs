@@ -35,6 +35,7 @@ public class GameGuide : MonoBehaviour
         {
             GuideEndUi.SetActive( true );
             Invoke( "LoadNext", 2.0f );
+            enabled = false;
         }
     }
 }

@@ -49,8 +49,8 @@ public class GameGuideControl : MonoBehaviour
     /// </summary>
     public void NextStep( bool isForce = false )
     {
-        // nowStep advances only when a following step exists; from -1, step 0 starts with no End
-        // check.
+        // nowStep advances when the current step ends; from -1, step 0 starts with no End check.
+        // Past the last step the panel and this object are hidden.
         int nextStep = nowStep + 1;
         if( nowStep < guideList.Length )
         {
@@ -63,10 +63,11 @@ public class GameGuideControl : MonoBehaviour
             {
                 guideList[nextStep].Init( HighLightPanel );
                 guideList[nextStep].gameObject.SetActive( true );
-                nowStep++;
             }
+            if( EndOk )
+                nowStep++;
         }
-        else
+        if( nowStep >= guideList.Length )
         {
             HighLightPanel.SetActive( false );
             this.gameObject.SetActive( false );

@@ -151,13 +151,11 @@ public class GameScene : MonoBehaviour
         objlake.AddComponent<LakeTrigger>();
 
         initCollider(objDust);
-        objDust.AddComponent<BunkerTrigger>();
 
         initCollider(objHole_01);
         initCollider(objHole_02);
 
         initCollider(objlake);
-        objlake.AddComponent<LakeTrigger>();
 
         initCollider(objTerritory);  
     }
@@ -167,7 +165,7 @@ public class GameScene : MonoBehaviour
     private void initPlayer()
     {
         string path = "Root/PanelGame/Player/";
-        string selectPlayer = PlayerPrefs.GetString(GameKeys.kCurrentSelectPlayer);
+        string selectPlayer = PlayerPrefs.GetString(GameKeys.kCurrentSelectPlayer, GamePlayerName.sGirl);
         GameObject player = null;
         string[] playerNames = new string[] { GamePlayerName.sGirl, GamePlayerName.sMan, GamePlayerName.sWomam };
 
@@ -319,8 +317,8 @@ public class GameScene : MonoBehaviour
 
         if (_strPrepare.Length > 0)
         {
-            _fCurrentAnimationPercent = RotationPercent.PercentY /
-                _vec3StateAngleLiftUp.y - _vec3StateAnglePrepare.y;
+            _fCurrentAnimationPercent = (RotationPercent.PercentY - _vec3StateAnglePrepare.y) /
+                (_vec3StateAngleLiftUp.y - _vec3StateAnglePrepare.y);
 
             if (RotationPercent.PercentY <= _vec3StateAnglePrepare.y)
             {

@@ -88,6 +88,7 @@ public class Mode2Grid : MonoBehaviour
             var child = ListPoints.transform.GetChild(i);
             _listPointsShadow.Add(getNewPointWithHeight(child.transform.position) + MaxHeightUp.normalized * 0.5f);
         }
+        initHeights();
 
         for (int i = 0; i < length; i++)
         {
@@ -139,7 +140,7 @@ public class Mode2Grid : MonoBehaviour
         }
 
         initHeights();
-        int lineCount = _iGridWidth * (_iGridWidth + 1) + _iGridHeight * (_iGridHeight + 1);
+        int lineCount = _iGridWidth * (_iGridHeight + 1) + _iGridHeight * (_iGridWidth + 1);
         for (int i = 0; i < lineCount; i++)
         {
             var lineRenderer = PlayBandRotationPercent.createLine(gameObject, string.Format("GridPoint={0}", i));
@@ -261,7 +262,7 @@ public class Mode2Grid : MonoBehaviour
             return;
         }
 
-        if(_lineGrids.Count != (_iGridWidth * (_iGridWidth + 1) + _iGridHeight * (_iGridHeight + 1)))
+        if(_lineGrids.Count != (_iGridWidth * (_iGridHeight + 1) + _iGridHeight * (_iGridWidth + 1)))
         {
             SceneManager.LogError("updateGridLine error: length error !");
             return;

@@ -269,10 +269,19 @@ public class ResultScene : MonoBehaviour
 
         if (iCurrentRank == -1)
         {
-            iCurrentRank = _iRankNums + 1;
+            iCurrentRank = _iRankNums;
         }
         else
         {
+            // Lower entries move down a slot; the last one drops out of the table.
+            for (int i = _iRankNums - 1; i > iCurrentRank; --i)
+            {
+                string sPrevKeys = string.Format(sHistoryKeys, i - 1);
+                if (PlayerPrefs.HasKey(sPrevKeys))
+                {
+                    PlayerPrefs.SetInt(string.Format(sHistoryKeys, i), PlayerPrefs.GetInt(sPrevKeys));
+                }
+            }
             string sCurrentKeys = string.Format(sHistoryKeys, iCurrentRank);
             PlayerPrefs.SetInt(sCurrentKeys, iCurrentScore);
         }

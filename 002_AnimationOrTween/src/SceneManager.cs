@@ -2,10 +2,11 @@
  * A lazily created singleton lives on a GameObject named after its type and is kept across scene
  * loads; static methods reach it. It gates logging, caches the main camera, takes load requests,
  * holds one pending animator end callback and tracks one-shot audio sources. Its Update polls the
- * animator and the sources, so end callbacks fire from Update, not from the calls that start the
- * work.
+ * animator and the sources, and a coroutine waits out each load, so end callbacks fire later,
+ * not from the calls that start the work.
  */
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 public class SceneManager : MonoBehaviour
@@ -118,7 +119,8 @@ public class SceneManager : MonoBehaviour
     public static void initGameCamera( string mainCameraName = "Main Camera" )
     {
         SceneManager sceneMgr = SceneManager.getInstance();
-        sceneMgr.GameCameraMain = GameObject.Find( mainCameraName ).GetComponent<Camera>();
+        GameObject camera = GameObject.Find( mainCameraName );
+        sceneMgr.GameCameraMain = camera == null ? null : camera.GetComponent<Camera>();
         if( sceneMgr.GameCameraMain == null )
         {
             SceneManager.LogError( "this game not have main camera!!!" );
@@ -159,7 +161,7 @@ public class SceneManager : MonoBehaviour
         {
             return;
         }
-        inst._loadSceneAsync( sceneName );
+        inst.StartCoroutine( inst._loadSceneAsync( sceneName ) );
     }
     public static void loadSceneAdditiveAsync( string sceneName )
     {
@@ -168,7 +170,7 @@ public class SceneManager : MonoBehaviour
         {
             return;
         }
-        inst._loadSceneAdditiveAsync( sceneName );
+        inst.StartCoroutine( inst._loadSceneAdditiveAsync( sceneName ) );
     }
     /// <summary>
     /// Adds a new AudioSource per call and plays the clip loaded from Resources by path. Only
@@ -198,15 +200,16 @@ public class SceneManager : MonoBehaviour
         for( int i = audios.Length - 1; i >= 0; --i )
         {
             AudioSource audio = audios[i];
-            if( audio.clip.name == filename )
+            if( audio.clip != null && audio.clip.name == filename )
             {
                 GameObject.Destroy( audio );
             }
         }
     }
-    void _loadSceneAsync( string sceneName )
+    IEnumerator _loadSceneAsync( string sceneName )
     {
         _asyncInfo = Application.LoadLevelAsync( sceneName );
+        yield return _asyncInfo;
 
         _asyncInfo = null;
         if( CallFuncLoadEnd != null )
@@ -215,9 +218,10 @@ public class SceneManager : MonoBehaviour
         }
         Log( "loadSceneAsync completed !!" );
     }
-    void _loadSceneAdditiveAsync( string sceneName )
+    IEnumerator _loadSceneAdditiveAsync( string sceneName )
     {
         _asyncInfo = Application.LoadLevelAdditiveAsync( sceneName );
+        yield return _asyncInfo;
         _asyncInfo = null;
 
         if( CallFuncLoadEnd != null )

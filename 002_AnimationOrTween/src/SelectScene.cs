@@ -139,7 +139,7 @@ public class SelectScene : MonoBehaviour
             if (guideControl)
             {
                 GameGuideStep step = guideControl.getCurrentStep();
-                return step.AutoPlayStep ? null : step;
+                return (step == null || step.AutoPlayStep) ? null : step;
             }
         }
         return null;
@@ -202,6 +202,7 @@ public class SelectScene : MonoBehaviour
             GameGuideStep step = _checkGuide();
             if (step && step.name == "GuideStep1")
             {
+                _isGameEnding = false;
                 return;
             }
 

@@ -177,7 +177,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWW
+	public class WWW : IDisposable
 	{
 		public string text { get; private set; }
 		public string error { get; private set; }
@@ -189,5 +189,6 @@ namespace UnityEngine
 			try { text = System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(path)); }
 			catch (Exception e) { error = e.Message; text = ""; }
 		}
+		public void Dispose() { }
 	}
 }

@@ -53,8 +53,11 @@ namespace calmefen
             // file.
             if(Application.platform == RuntimePlatform.Android)
             {
-                WWW www = new WWW(path);
-                _strDatas = www.text;
+                using(WWW www = new WWW(path))
+                {
+                    while(!www.isDone) { }
+                    _strDatas = www.text;
+                }
             }
             else
             {
@@ -75,19 +78,18 @@ namespace calmefen
             
             while(true)
             {
-                // Each character is appended before the next one is checked, and the newline
-                // ending a line is skipped without being added. For "ab\ncd", the first call
-                // returns "ab" and leaves the position on 'c'. The second call returns "cd", and
-                // the third returns null.
-                strValue += _strDatas[_iCurrentPos++];
-                if(_iCurrentPos > _strDatas.Length-1)
-                    break;
+                // The newline ending a line is skipped without being added, so an empty line reads
+                // as "". For "ab\ncd", the first call returns "ab" and leaves the position on 'c'.
+                // The second call returns "cd", and the third returns null.
                 if(_strDatas[_iCurrentPos]=='\n')
                 {
                     char[] arrayEndChar = {'\n'};
                     _iCurrentPos += arrayEndChar.Length;
                     break;
                 }
+                strValue += _strDatas[_iCurrentPos++];
+                if(_iCurrentPos > _strDatas.Length-1)
+                    break;
             }
             return strValue;
         }

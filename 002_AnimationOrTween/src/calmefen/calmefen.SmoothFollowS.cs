@@ -2,8 +2,8 @@
  * Each fixed step, places the camera distance units behind the target along the target's yaw, at
  * the target's height plus height. It then eases toward that spot and toward facing the target,
  * and adds RotateDirection to its Euler angles. pauseFollow zeroes every factor without touching
- * the fields, while zero() clears the fields and the target. OnDisable restores the local pose
- * saved by setAutoReset(true), and OnEnable does too when auto reset is on.
+ * the fields, while zero() clears the fields and the target. When auto reset is on, OnEnable and
+ * OnDisable restore the local pose saved by setAutoReset(true).
  */
 using UnityEngine;
 
@@ -82,7 +82,7 @@ namespace calmefen
             // Damp the rotation around the y-axis
             currentRotationAngle = Mathf.LerpAngle( currentRotationAngle, wantedRotationAngle, newrotationDamping * Time.deltaTime );
             // Damp the height
-            currentHeight = Mathf.LerpAngle( currentHeight, wantedHeight, newheightDamping * Time.deltaTime );
+            currentHeight = Mathf.Lerp( currentHeight, wantedHeight, newheightDamping * Time.deltaTime );
 
             // Convert the angle into a rotation
             Quaternion currentRotation = Quaternion.Euler( 0, currentRotationAngle, 0 );
@@ -126,7 +126,10 @@ namespace calmefen
 
         void OnDisable()
         {
-            resetTransform();
+            if( _isAutoReset )
+            {
+                resetTransform();
+            }
         }
 
         /// <summary>
