@@ -64,6 +64,16 @@ public class BandRuleTests
 	}
 
 	[Fact]
+	public void ASwingStoppedWithinOneSampleFiresAndKeepsTheThreshold()
+	{
+		PlayBandDevice d = Band.Connected();
+		List<string> got = Swings(d);
+		Band.Feed(d, Vector3.up, 8, -15.2f);
+		Assert.Equal("4:Up 8:Up", string.Join(" ", got));
+		Assert.Equal(0.078f, d.mTriggerWayPowerV, 4);
+	}
+
+	[Fact]
 	public void TheSwingLockHoldsItsFullLengthWithoutABandAndIsCutShortWithOne()
 	{
 		PlayBandDevice d = Band.Connected();

@@ -2020,9 +2020,10 @@ public class PlayBandDevice : PlayBandID {
 				this._dTriggerWayCanNotify = true;
 			}
 		}
-		else if(currentMomentum <= mVelocityZero)
+		else if(currentMomentum <= mVelocityZero && !this._dTriggerWayCanNotify)
 		{
-			// Momentum back at rest discards the collected average and largest vector.
+			// Momentum back at rest discards the collected average and largest vector, unless an
+			// armed swing still has to be released with them.
 			_dTriggerWayAverageVelocity = Vector3.zero;
 			_dTriggerWayCurMaxPower = Vector3.zero;
 			_dTriggerWayAverageCount = 0;
