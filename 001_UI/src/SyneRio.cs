@@ -197,7 +197,7 @@ public class SyneRio : MonoBehaviour
         }
         else
         {
-            _isWaitLBS = false;
+            _isWaitLBS = _logType.Count > 0;
             _lastLBSTime = Time.time;
             SyneRioService.Instance.SendLogEvent(type, null);
         }
