@@ -161,7 +161,12 @@ public class SyneRioUIPanelFindPasswordPhone : MonoBehaviour
     public void OnUIRequestSMSCodeResponse(SyneRioRequestSMSCodeResponse response)
     {
         SyneRioUIManager.OnRequestSMSCodeResponse -= OnUIRequestSMSCodeResponse;
-        response.OKRequest();
+        if (!response.OKRequest())
+        {
+            _countSMS = 0;
+            SetMode(1);
+            textResult.text = "错误代码：" + response.code;
+        }
     } 
 
     //===============================================

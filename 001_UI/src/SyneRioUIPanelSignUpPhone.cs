@@ -197,7 +197,12 @@ public class SyneRioUIPanelSignUpPhone : MonoBehaviour
 	{
 		SyneRioUIManager.OnRequestSMSCodeResponse -= OnUIRequestSMSCodeResponse;
 
-		response.OKRequest ();
+		if (!response.OKRequest ()) {
+			_countSMS = 0;
+			SyneRioUIPanelSignUpPhoneFailed.Instance.init ();
+			SyneRioUIPanelSignUpPhoneFailed.Instance.textContent.text = "错误代码：" + response.code;
+			SyneRioUIPanelSignUpPhoneFailed.Instance.Show ();
+		}
 	}
 
 
