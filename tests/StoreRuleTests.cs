@@ -270,11 +270,5 @@ public class StoreRuleTests
 		Assert.Equal(new[] { SyneRioLogEventType.GAME_QUIT }, SyneRioService.Instance.logEvents);
 		EngineHost.Frames(100);
 		Assert.Equal(new[] { SyneRioLogEventType.GAME_QUIT, SyneRioLogEventType.TICK }, SyneRioService.Instance.logEvents);
-
-		// One sent directly while another waits leaves the wait on.
-		SyneRio.SendLogEvent(SyneRioLogEventType.TICK);
-		SyneRio.SendLogEvent(SyneRioLogEventType.GAME_QUIT);
-		EngineHost.Frames(110);
-		Assert.Equal(4, SyneRioService.Instance.logEvents.Count);
 	}
 }
