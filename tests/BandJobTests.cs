@@ -1,4 +1,4 @@
-// The wristband SDK's jobs J1–J13 and the Alipay bridge J23, one test each.
+// The wristband SDK's jobs and the Alipay bridge, one test each.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -73,7 +73,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J1_PlayBandConnectsAndStreamsTheBandsMotion()
+	public void PlayBandConnectsAndStreamsTheBandsMotion()
 	{
 		Band.Start("0.9,0.1,0.25,0,0,4,0", "1,0,0,0,0,0,0");
 		var results = new List<PlayBandConnectData>();
@@ -94,7 +94,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J2_AnUpSwingRaisesTheSwingEventsAndTeachesTheThreshold()
+	public void AnUpSwingRaisesTheSwingEventsAndTeachesTheThreshold()
 	{
 		PlayBandDevice d = Band.Connected();
 		var got = new List<string>();
@@ -110,7 +110,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J3_ABackAndForthMoveIsAShakeAndAHardJoltASmallShake()
+	public void ABackAndForthMoveIsAShakeAndAHardJoltASmallShake()
 	{
 		PlayBandDevice d = Band.Connected();
 		int shakes = 0, small = 0;
@@ -126,7 +126,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J4_AShortLowWaveIsAFingerTap()
+	public void AShortLowWaveIsAFingerTap()
 	{
 		PlayBandDevice d = Band.Connected();
 		int taps = 0;
@@ -140,7 +140,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J5_APeakHandsOverItsCollectedSamples()
+	public void APeakHandsOverItsCollectedSamples()
 	{
 		PlayBandDevice d = Band.Connected();
 		d.mTriggerMinPeakZoneV = 0.05f;
@@ -155,7 +155,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J6_ARecordedGestureIsRecognisedAlsoAfterSavingAndLoading()
+	public void ARecordedGestureIsRecognisedAlsoAfterSavingAndLoading()
 	{
 		string file = Path.Combine(Path.GetTempPath(), "gestures-" + Guid.NewGuid() + ".txt");
 		var got = new List<string>();
@@ -176,7 +176,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J7_TurningTheWristAcrossItsRestHeadingRaisesOneRotateEventATurn()
+	public void TurningTheWristAcrossItsRestHeadingRaisesOneRotateEventATurn()
 	{
 		// Samples of 16 frames: a wobble of 1.8° either side of rest, 27° one way, rest, 27° the
 		// other way, rest, and the wobble again.
@@ -194,7 +194,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J8_NorthOffsetOriginalAnglesAndTheMedian()
+	public void NorthOffsetOriginalAnglesAndTheMedian()
 	{
 		PlayBandDevice d = Band.Connected();
 		Quaternion q = new Quaternion(0.1f, 0.25f, 0, 0.9f);
@@ -214,7 +214,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J9_BandCommandsAndMessagesGoThroughTheJavaPlugin()
+	public void BandCommandsAndMessagesGoThroughTheJavaPlugin()
 	{
 		PlayBand band = Band.Start("1,0,0,0,0,0,0", "1,0,0,0,0,0,0", "1,0,0,0,0,0,0");
 		PlayBandDevice d = PlayBand.Device1;
@@ -248,7 +248,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J10_TheBandsOrientationAsScreenFractions()
+	public void TheBandsOrientationAsScreenFractions()
 	{
 		Application.platform = RuntimePlatform.Android;
 		PlayBandDevice d = Band.Connected();
@@ -266,7 +266,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J11_AngleConversions()
+	public void AngleConversions()
 	{
 		Band.Near(new Vector3(90, 0, 0), PlayBandDevice.QuaternionToEulerAngle(new Quaternion(0, 0.5f, 0, 0.7f)));
 		Band.Near(new Vector3(270, 0, 0), PlayBandDevice.QuaternionToEulerAngle(new Quaternion(0, -0.5f, 0, 0.7f), true));
@@ -279,7 +279,7 @@ public class BandJobTests
 	class Host : MonoBehaviour { }
 
 	[Fact]
-	public void J12_DelayedCallbacksWithTheirArguments()
+	public void DelayedCallbacksWithTheirArguments()
 	{
 		Host host = new GameObject("host").AddComponent<Host>();
 		var got = new List<string>();
@@ -297,7 +297,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J13_StatusStrings()
+	public void StatusStrings()
 	{
 		PlayBandConnectData ok = new PlayBandConnectData("0,AA:BB");
 		Assert.True(ok.success);
@@ -318,7 +318,7 @@ public class BandJobTests
 	}
 
 	[Fact]
-	public void J23_AlipayOrdersAndTheDeviceModelGoThroughTheJavaBridge()
+	public void AlipayOrdersAndTheDeviceModelGoThroughTheJavaBridge()
 	{
 		Application.platform = RuntimePlatform.Android;
 		var logs = new List<string>();

@@ -1,6 +1,6 @@
-// Game support: scene services (J32), camera follow (J33), geometry and particles (J35), the mode 2
-// grid (J36), the calibration warning (J38), water tiles (J39), English layout (J40), and the
-// calmefen action and carousel rules the scenes rest on.
+// Game support: scene services, camera follow, geometry and particles, the mode 2 grid, the
+// calibration warning, water tiles, English layout, and the calmefen action and carousel rules the
+// scenes rest on.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

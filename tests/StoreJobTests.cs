@@ -1,4 +1,4 @@
-// One test a job of the store SDK (J14–J22, J24), run from SyneRio's calls and the panels' buttons.
+// One test a job of the store SDK, run from SyneRio's calls and the panels' buttons.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -10,7 +10,7 @@ public class StoreJobTests
 	static string User() { return PlayerPrefs.GetString("SyneRio_SignIn_UserName"); }
 
 	[Fact]
-	public void J14_SignIn_ByPhoneAfterAWrongPassword_CachedToken_ThenByEmail()
+	public void SignIn_ByPhoneAfterAWrongPassword_CachedToken_ThenByEmail()
 	{
 		StoreKit.Reset();
 		StoreKit.Account(PhoneA, "pa");
@@ -46,7 +46,7 @@ public class StoreJobTests
 	}
 
 	[Fact]
-	public void J15_SignUp_ByPhoneWithSmsCode_AndByEmail()
+	public void SignUp_ByPhoneWithSmsCode_AndByEmail()
 	{
 		StoreKit.Reset();
 		SyneRio.SignIn();
@@ -82,7 +82,7 @@ public class StoreJobTests
 	}
 
 	[Fact]
-	public void J16_ResetPassword_ByPhoneWithSmsCode()
+	public void ResetPassword_ByPhoneWithSmsCode()
 	{
 		StoreKit.Reset();
 		StoreKit.Account(PhoneA, "old");
@@ -107,7 +107,7 @@ public class StoreJobTests
 	}
 
 	[Fact]
-	public void J17_SignOut_SendsOffline_SignsOut_ShowsSignIn_ForTwoAccounts()
+	public void SignOut_SendsOffline_SignsOut_ShowsSignIn_ForTwoAccounts()
 	{
 		StoreKit.Reset();
 		StoreKit.Account(PhoneA, "pa");
@@ -129,7 +129,7 @@ public class StoreJobTests
 	}
 
 	[Fact]
-	public void J18_UserProfile_Wallet_GameList()
+	public void UserProfile_Wallet_GameList()
 	{
 		StoreKit.Reset();
 		StoreKit.Account(PhoneA, "pa");
@@ -161,7 +161,7 @@ public class StoreJobTests
 	}
 
 	[Fact]
-	public void J19_BuyGame_OrderEndsUnpaid_FeedbackFromHistory_PaidWalletBuys()
+	public void BuyGame_OrderEndsUnpaid_FeedbackFromHistory_PaidWalletBuys()
 	{
 		StoreKit.Reset(RuntimePlatform.Android);
 		StoreKit.Account(PhoneA, "pa");
@@ -212,7 +212,7 @@ public class StoreJobTests
 	}
 
 	[Fact]
-	public void J20_BuyItem_OrderEndsUnpaid_PaidWalletBuys()
+	public void BuyItem_OrderEndsUnpaid_PaidWalletBuys()
 	{
 		StoreKit.Reset();
 		StoreKit.Account(PhoneA, "pa");
@@ -244,7 +244,7 @@ public class StoreJobTests
 	}
 
 	[Fact]
-	public void J21_LogEvents_HeldUntilLocationKnown()
+	public void LogEvents_HeldUntilLocationKnown()
 	{
 		StoreKit.Reset();
 		Input.location.Stop();
@@ -259,7 +259,7 @@ public class StoreJobTests
 	}
 
 	[Fact]
-	public void J22_InvalidToken_ShowsErrorReport_ThenSignIn()
+	public void InvalidToken_ShowsErrorReport_ThenSignIn()
 	{
 		StoreKit.Reset();
 		StoreKit.Account(PhoneA, "pa");
@@ -282,7 +282,7 @@ public class StoreJobTests
 	}
 
 	[Fact]
-	public void J24_Navigation_Show_Back_Keys_BackgroundTaps_Dismiss()
+	public void Navigation_Show_Back_Keys_BackgroundTaps_Dismiss()
 	{
 		StoreKit.Reset(RuntimePlatform.WindowsPlayer);
 		SyneRio.SignIn();
