@@ -1327,10 +1327,10 @@ public class PlayBandDevice : PlayBandID {
 		{
 			// This timer runs only while gestures and a gesture listener exist.
 			_dTriggerGestureLockTime += deltaTime;
-			bool isConn = System.Math.Abs(this._velocity.x) >= this.mTriggerGesturePower 
+			bool isMoving = System.Math.Abs(this._velocity.x) >= this.mTriggerGesturePower 
 			|| System.Math.Abs(this._velocity.y) >= this.mTriggerGesturePower
 			|| System.Math.Abs(this._velocity.z) >= this.mTriggerGesturePower;
-			if(isConn)
+			if(isMoving)
 			{
 				// Any movement restarts the stillness timer, so a comparison waits for unbroken
 				// stillness.

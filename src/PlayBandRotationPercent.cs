@@ -106,10 +106,10 @@ public class PlayBandRotationPercent : MonoBehaviour
     {
         // Shifts x and y from -0.5..0.5, and z from -1..1, into 0..1, then divides by the range
         // width. For example, with min 0, max 1 and raw x 0.25, PercentX becomes 0.75.
-        float w1 = Mathf.Abs(max - min);
-        PercentX = (_pX + 0.5f) / w1;
-        PercentY = (_pY + 0.5f) / w1;
-        PercentZ = (_pZ + 1) / 2 / w1;
+        float rangeWidth = Mathf.Abs(max - min);
+        PercentX = (_pX + 0.5f) / rangeWidth;
+        PercentY = (_pY + 0.5f) / rangeWidth;
+        PercentZ = (_pZ + 1) / 2 / rangeWidth;
     }
 
     #endregion
