@@ -55,12 +55,12 @@ public class SyneRioUIPanelPurchaseItem : MonoBehaviour
     //===============================================
     public void UpdatePanel(SyneRioItemInfo info, double userCoins)
     {
-        double ret = userCoins - info.price;
+        double remainingCoins = userCoins - info.price;
         textTitle.text =  info.subject;
        
         textCoin.text = info.price.ToString();
         textWallet.text = "余额： " + userCoins + "豚鼠币";
-        textWarnning.text = "使用" + info.price + "豚鼠币，剩余" + ret + "豚鼠币";
+        textWarnning.text = "使用" + info.price + "豚鼠币，剩余" + remainingCoins + "豚鼠币";
         _item = info;
     }
 
