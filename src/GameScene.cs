@@ -215,10 +215,10 @@ public class GameScene : MonoBehaviour
             rb.velocity += force;
             rb.angularVelocity += force;
 
-            Vector3 v3 = _vec3ScrollDirection.normalized;
+            Vector3 normalizedDirection = _vec3ScrollDirection.normalized;
             float fDis = Vector3.Distance(Vector3.zero, _vec3ScrollDirection);
             fDis *= (1 - BallSpeedDownPercent);
-            _vec3ScrollDirection = v3 * fDis;
+            _vec3ScrollDirection = normalizedDirection * fDis;
         }
         bool end = false;
         Vector3 vel = Vector3.zero;
@@ -407,20 +407,20 @@ public class GameScene : MonoBehaviour
         }
         PlayBandMouse.pblog(string.Format("_statePlayer = {0}", _statePlayer), "state", false);
         // caculate power
-        Vector3 vecv3 = Vector3.zero;
+        Vector3 velocity = Vector3.zero;
         float power = 0;
 
         foreach (PlayBandData data in listData)
         {
-            vecv3 += data.Velocity;
+            velocity += data.Velocity;
             power += Vector3.Distance(Vector3.zero,
                 new Vector3(data.Velocity.x, data.Velocity.y, data.Velocity.z));
         }
 
-        vecv3 /= listData.Count;
+        velocity /= listData.Count;
         power /= listData.Count;
 
-        vecv3 =listData[listData.Count - 1].Velocity;
+        velocity =listData[listData.Count - 1].Velocity;
         PlayBandMouse.pblog(string.Format("power = {0} data count= {1}", power, listData.Count), "powerAverrage", true);
         //设置上限
         if (power > SwingMaxPower)

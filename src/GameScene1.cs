@@ -242,8 +242,8 @@ public class GameScene1 : GameScene
             Invoke("delayShowBallFlying", 0.7f);
 
             float accurateRadius = 0.4f;
-            float n = 1 - accurateRate * accurateRadius;
-            _vec3SwingPlayBand.x *= n;
+            float deviationScale = 1 - accurateRate * accurateRadius;
+            _vec3SwingPlayBand.x *= deviationScale;
             _fCurrentPower -= _fCurrentPower * (1 - accurateRate) * 0.5f;
             PlayBandMouse.pblog("_vec3SwingPlayBand.x = " + _vec3SwingPlayBand.x, "_vec3SwingPlayBand.x");
             runBallRolling(new Vector3(_vec3SwingPlayBand.x, 0.8f, -2f), _fCurrentPower);

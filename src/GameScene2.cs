@@ -42,7 +42,7 @@ public class GameScene2 : GameScene {
     void Start() {
     GameGlobleFunc.checkPanelGolf(800);
 
-        (SceneManager.MainCamera().GetComponent<SmoothFollowS> () as calmefen.SmoothFollowS).enabled = false;
+        SceneManager.MainCamera().GetComponent<SmoothFollowS> ().enabled = false;
 	
         _isGameMode2 = true;
         _fVelocityZero = 0.02f;
@@ -84,13 +84,13 @@ public class GameScene2 : GameScene {
         };
 
         LanguageManager.setLanguageChangeCallBack(GameObject.Find("UI Root/PanelMain/PanelTitle/PanelContent/SpriteLogoBack"), (GameObject target, LanguageManager.LanguageType type)=> {
-            var target0 = GameObject.Find("UI Root/PanelMain/PanelTitle/PanelContent/PanelScore/SpriteUseCount");
+            var spriteUseCount = GameObject.Find("UI Root/PanelMain/PanelTitle/PanelContent/PanelScore/SpriteUseCount");
             if (type == LanguageManager.LanguageType.Enlish) {
                 LanguageManager.TranslateWithLocalPosition(target, new Vector3(44, 0));
-                LanguageManager.TranslateWithLocalPosition(target0, new Vector3(44, 0));
+                LanguageManager.TranslateWithLocalPosition(spriteUseCount, new Vector3(44, 0));
             } else if(type == LanguageManager.LanguageType.ChineseNomal) {
                 LanguageManager.TranslateWithLocalPosition(target, new Vector3(-44, 0));
-                LanguageManager.TranslateWithLocalPosition(target0, new Vector3(-44, 0));
+                LanguageManager.TranslateWithLocalPosition(spriteUseCount, new Vector3(-44, 0));
             }
         });
         LanguageManager.autoChangeLanguage();
@@ -102,9 +102,9 @@ public class GameScene2 : GameScene {
     private void randomPlayerPosition(float distance) {
         Vector3 newPoint = _objCurrentEndPoint.transform.position + distance * _objCurrentEndPoint.transform.forward;
 
-        Vector3 c = _objCurrentEndPoint.transform.position;
+        Vector3 center = _objCurrentEndPoint.transform.position;
         int angle = Random.Range(0, 360);
-        ObjectPlayer.transform.position = GameGlobleFunc.rotateByPoint(newPoint, c, Vector3.up, angle);
+        ObjectPlayer.transform.position = GameGlobleFunc.rotateByPoint(newPoint, center, Vector3.up, angle);
         updateDistance();
     }
 
@@ -367,7 +367,7 @@ public class GameScene2 : GameScene {
         ObjectArrowTarget.SetActive(false);
 
         _isCameraSmoothLook = true;
-        (CameraPlayer.GetComponent<SmoothFollowS> () as SmoothFollowS).enabled = true;
+        CameraPlayer.GetComponent<SmoothFollowS> ().enabled = true;
     }
     private void stopBallAction() {
         Rigidbody body = ObjectBall.GetComponent<Rigidbody>();
@@ -386,7 +386,7 @@ public class GameScene2 : GameScene {
         }
         if (!_isGameEnd) {
             _isCameraSmoothLook = false;
-            (CameraPlayer.GetComponent<SmoothFollowS> () as SmoothFollowS).enabled = false;
+            CameraPlayer.GetComponent<SmoothFollowS> ().enabled = false;
         }
     }
 

@@ -72,12 +72,12 @@ public class Mode2Arrow : MonoBehaviour {
 
         float offsetAngle = Mathf.Abs(arrowOffsetNomalClamp);
         bool isFirst = false;
-        float offsetAngle1 = 0;
+        float offsetAngleChange = 0;
         if (_fPrevOffsetAngle < 0)
         {
             isFirst = true;
         }
-        offsetAngle1 = Mathf.Abs(_fPrevOffsetAngle - Mathf.Abs(arrowOffsetNomalClamp));
+        offsetAngleChange = Mathf.Abs(_fPrevOffsetAngle - Mathf.Abs(arrowOffsetNomalClamp));
         
         if (!_isCorrectArrowEnd)
             _fPrevOffsetAngle = Mathf.Abs(arrowOffsetNomalClamp);
@@ -94,7 +94,7 @@ public class Mode2Arrow : MonoBehaviour {
 
         if (!isFirst)
         {
-            if (offsetAngle1 <= LockArrowAngle)
+            if (offsetAngleChange <= LockArrowAngle)
             {
                 if (!_isCorrectArrowEnd && !IsInvoking("delayCorrectEnd"))
                     Invoke("delayCorrectEnd", LockCorrectTimeEnd);

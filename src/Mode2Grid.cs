@@ -228,8 +228,8 @@ public class Mode2Grid : MonoBehaviour
             for (int i = 0; i < ListPoints.transform.childCount; i++)
             {
                 var child = ListPoints.transform.GetChild(i);
-                var story = _listPointsShadow[i];
-                PlayBandRotationPercent.drawLine(_lineRenderDebug[i], story, child.transform.position);
+                var shadowPoint = _listPointsShadow[i];
+                PlayBandRotationPercent.drawLine(_lineRenderDebug[i], shadowPoint, child.transform.position);
             }
         }
     }

@@ -162,8 +162,8 @@ public class ResultScene : MonoBehaviour
         }
 
         _isSceneEnd = true;
-        var ob = GameObject.Find("PanelMain/PanelScore/UIButtonAgain");
-        GameGlobleFunc.runButtonClickAction(ob, delegate(ActionS action) 
+        var buttonObject = GameObject.Find("PanelMain/PanelScore/UIButtonAgain");
+        GameGlobleFunc.runButtonClickAction(buttonObject, delegate(ActionS action) 
         {
             loadNextScene(getPrevSceneName());
             SceneManager.playAudio(gameObject, "Sounds/glf_012", false);
@@ -178,8 +178,8 @@ public class ResultScene : MonoBehaviour
         }
 
         _isSceneEnd = true;
-        var ob = GameObject.Find("PanelMain/PanelScore/UIButtonBack");
-        GameGlobleFunc.runButtonClickAction(ob, delegate(ActionS action) 
+        var buttonObject = GameObject.Find("PanelMain/PanelScore/UIButtonBack");
+        GameGlobleFunc.runButtonClickAction(buttonObject, delegate(ActionS action) 
         {
             loadNextScene(SceneNames.sStartScene);
             SceneManager.playAudio(gameObject, "Sounds/glf_012", false);
