@@ -39,11 +39,11 @@ public class AutoTest : MonoBehaviour
         }
     }
     /// <summary>
-    /// _isWaitEnd is set when the scheduled wait finishes. _isReFlag marks that a wait is already
+    /// _isWaitEnd is set when the scheduled wait finishes. _isWaiting marks that a wait is already
     /// scheduled, so Update does not schedule another one every frame.
     /// </summary>
     private bool        _isWaitEnd      = false;
-    private bool        _isReFlag       = false;
+    private bool        _isWaiting      = false;
 
     public delegate void CALL_FUNC_0();
     public delegate void CALL_FUNC_1( object value);
@@ -133,11 +133,11 @@ public class AutoTest : MonoBehaviour
 
         // Schedules one wait per round. The callback handed to PlayBandInvoke.Invoke with waitTime
         // sets _isWaitEnd.
-        if(!_isWaitEnd && !_isReFlag)
+        if(!_isWaitEnd && !_isWaiting)
         {
             float preWaitTime = ListTestInfo[_iCurrentIndex].PreStepWaitTime;
             float waitTime = preWaitTime > 0 ? preWaitTime : StepWaitTime;
-            _isReFlag = true;
+            _isWaiting = true;
             PlayBandInvoke.Invoke(this, delegate()
             {
                 _isWaitEnd = true;
@@ -161,7 +161,7 @@ public class AutoTest : MonoBehaviour
                 if(autoInfo.CurrentLoop >= autoInfo.LoopTime)
                     ++_iCurrentIndex;
                 _isWaitEnd = false;
-                _isReFlag = false;
+                _isWaiting = false;
             }
         }
     }

@@ -23,8 +23,8 @@ public class CalibrationWarningUI : MonoBehaviour
         Image imageComponent = GetComponent<Image>();
         
         // The integer overload excludes the maximum, so three sprites give index 0, 1 or 2.
-        int strRand = UnityEngine.Random.Range(0, ListWarning.Length);
-        Sprite spriteRand = ListWarning[strRand];
+        int randIndex = UnityEngine.Random.Range(0, ListWarning.Length);
+        Sprite spriteRand = ListWarning[randIndex];
         if ( spriteRand == null )
         {
             Debug.LogError("RandomImage error: spriteRand is null !");

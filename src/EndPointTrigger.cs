@@ -34,12 +34,12 @@ public class EndPointTrigger : MonoBehaviour
 
                 if (_currentParrticleFallDown != null)
                 {
-                    GameObject parnertTmp_1 = (GameObject)Instantiate(_currentParrticleFallDown);
-                    parnertTmp_1.transform.SetParent(transform);
-                    parnertTmp_1.transform.position = Vector3.zero;
-                    parnertTmp_1.transform.localPosition = Vector3.zero;
+                    GameObject fallDownParticle = (GameObject)Instantiate(_currentParrticleFallDown);
+                    fallDownParticle.transform.SetParent(transform);
+                    fallDownParticle.transform.position = Vector3.zero;
+                    fallDownParticle.transform.localPosition = Vector3.zero;
 
-                    GameGlobleFunc.autoRemoveParticleSystem(this, parnertTmp_1);
+                    GameGlobleFunc.autoRemoveParticleSystem(this, fallDownParticle);
                 }
 
                 SceneManager.playAudio(gameObject, "Sounds/glf_009");

@@ -20,8 +20,7 @@ public class GameGlobleFunc
         // all three points are collinear, and its sign flips when the point crosses the line or
         // the ends are swapped. With ends (0,0) and (0,1), point (1,0) gives -1 and point (-1,0)
         // gives 1.
-        float param = (x1 - pointX) * (y2 - pointY) - (y1 - pointY) * (x2 - pointX);
-        return param;
+        return (x1 - pointX) * (y2 - pointY) - (y1 - pointY) * (x2 - pointX);
     }
     /// <summary>
     /// 2D空间绕一点进行旋转
@@ -35,9 +34,9 @@ public class GameGlobleFunc
         // The angle is negated before the standard rotation, so a positive angle turns clockwise
         // in a y-up plane: (1,0) about (0,0) by 90 uses cos 0 and sin -1, giving (0,-1).
         angle = -angle;
-        float angle2 = angle * Mathf.PI / 180.0f;
-        float retX = (pointSrc.x - pointDes.x) * Mathf.Cos( angle2 ) - (pointSrc.y - pointDes.y) * Mathf.Sin( angle2 ) + pointDes.x;
-        float retY = (pointSrc.x - pointDes.x) * Mathf.Sin( angle2 ) + (pointSrc.y - pointDes.y) * Mathf.Cos( angle2 ) + pointDes.y;
+        float radian = angle * Mathf.PI / 180.0f;
+        float retX = (pointSrc.x - pointDes.x) * Mathf.Cos( radian ) - (pointSrc.y - pointDes.y) * Mathf.Sin( radian ) + pointDes.x;
+        float retY = (pointSrc.x - pointDes.x) * Mathf.Sin( radian ) + (pointSrc.y - pointDes.y) * Mathf.Cos( radian ) + pointDes.y;
         return new Vector2( retX, retY );
     }
     /// <summary>
@@ -236,11 +235,11 @@ public class GameGlobleFunc
 
         // The button grows to 1.5× over 0.2 s, then returns to 1× over 0.15 s; onCompleteFunc runs
         // after the shrink. A null button returns without calling it.
-        calmefen.ScaleTo action0 = calmefen.ScaleTo.create( new Vector3( 1.5f, 1.5f, 1.5f ), 0.2f );
-        calmefen.Accelerate action1 = calmefen.Accelerate.create( action0, new calmefen.Accelerate.ControlPoint( 0, 0.5f ), new calmefen.Accelerate.ControlPoint( 0.5f, 2 ), new calmefen.Accelerate.ControlPoint( 1, 4 ) );
-        calmefen.ScaleTo action2 = calmefen.ScaleTo.create( new Vector3( 1, 1, 1 ), 0.15f );
-        calmefen.Sequeue action3 = calmefen.Sequeue.create( new calmefen.ActionS[] { action1, action2 } );
-        action3.onCompleteFunc = onCompleteFunc;
-        action3.runAction( button );
+        calmefen.ScaleTo scaleUp = calmefen.ScaleTo.create( new Vector3( 1.5f, 1.5f, 1.5f ), 0.2f );
+        calmefen.Accelerate easedScaleUp = calmefen.Accelerate.create( scaleUp, new calmefen.Accelerate.ControlPoint( 0, 0.5f ), new calmefen.Accelerate.ControlPoint( 0.5f, 2 ), new calmefen.Accelerate.ControlPoint( 1, 4 ) );
+        calmefen.ScaleTo scaleBack = calmefen.ScaleTo.create( new Vector3( 1, 1, 1 ), 0.15f );
+        calmefen.Sequeue sequence = calmefen.Sequeue.create( new calmefen.ActionS[] { easedScaleUp, scaleBack } );
+        sequence.onCompleteFunc = onCompleteFunc;
+        sequence.runAction( button );
     }
 }

@@ -30,7 +30,7 @@ namespace calmefen
 
         private bool _isPauseFollow = false;
         private Vector3 _vec3SrcPosition;
-        private Quaternion _vec3SrcRotation;
+        private Quaternion _quatSrcRotation;
         private bool _isAutoReset = false;
 
         public void zero()
@@ -64,13 +64,13 @@ namespace calmefen
 
             // Each lerp factor is damping × deltaTime, so damping 2 with a 0.02 s step closes 4%
             // of the remaining gap, and 0 freezes that part.
-            float newdistance = distanceDamping;
+            float newdistanceDamping = distanceDamping;
             float newrotationDamping = rotationDamping;
             float newheightDamping = heightDamping;
 
             if( _isPauseFollow )
             {
-                newrotationDamping = newheightDamping = newdistance = 0;
+                newrotationDamping = newheightDamping = newdistanceDamping = 0;
             }
 
             // Calculate the current rotation angles
@@ -97,19 +97,19 @@ namespace calmefen
             Vector3 tmpPos = new Vector3( transform.position.x, currentHeight, transform.position.z );
             Vector3 fPos;
             fPos = new Vector3();
-            fPos.x = Mathf.Lerp( oldposition.x, tmpPos.x, newdistance * Time.deltaTime );
-            fPos.y = Mathf.Lerp( oldposition.y, tmpPos.y, newdistance * Time.deltaTime );
-            fPos.z = Mathf.Lerp( oldposition.z, tmpPos.z, newdistance * Time.deltaTime );
+            fPos.x = Mathf.Lerp( oldposition.x, tmpPos.x, newdistanceDamping * Time.deltaTime );
+            fPos.y = Mathf.Lerp( oldposition.y, tmpPos.y, newdistanceDamping * Time.deltaTime );
+            fPos.z = Mathf.Lerp( oldposition.z, tmpPos.z, newdistanceDamping * Time.deltaTime );
             transform.position = fPos;
 
             // Always look at the target
-            Vector3 dstv3Angle = transform.eulerAngles;
+            Vector3 prevAngles = transform.eulerAngles;
             transform.LookAt( target );
-            Vector3 srcv3Angle = transform.eulerAngles;
-            srcv3Angle.x = Mathf.LerpAngle( dstv3Angle.x, srcv3Angle.x, newdistance * Time.deltaTime );
-            srcv3Angle.y = Mathf.LerpAngle( dstv3Angle.y, srcv3Angle.y, newdistance * Time.deltaTime );
-            srcv3Angle.z = Mathf.LerpAngle( dstv3Angle.z, srcv3Angle.z, newdistance * Time.deltaTime );
-            transform.eulerAngles = srcv3Angle;
+            Vector3 lookAtAngles = transform.eulerAngles;
+            lookAtAngles.x = Mathf.LerpAngle( prevAngles.x, lookAtAngles.x, newdistanceDamping * Time.deltaTime );
+            lookAtAngles.y = Mathf.LerpAngle( prevAngles.y, lookAtAngles.y, newdistanceDamping * Time.deltaTime );
+            lookAtAngles.z = Mathf.LerpAngle( prevAngles.z, lookAtAngles.z, newdistanceDamping * Time.deltaTime );
+            transform.eulerAngles = lookAtAngles;
 
             // Added every fixed step; with low factors the next step starts from these angles, so
             // this acts as a spin in degrees per step.
@@ -141,13 +141,13 @@ namespace calmefen
             if( autoReset )
             {
                 this._vec3SrcPosition = this.transform.localPosition;
-                this._vec3SrcRotation = this.transform.localRotation;
+                this._quatSrcRotation = this.transform.localRotation;
             }
         }
         public void resetTransform()
         {
             this.transform.localPosition = this._vec3SrcPosition;
-            this.transform.localRotation = this._vec3SrcRotation;
+            this.transform.localRotation = this._quatSrcRotation;
         }
     }
 }
